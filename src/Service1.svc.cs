@@ -79,6 +79,24 @@ namespace GetCoverCode
     }
 
 
+    public class Attribute
+    {
+    }
+
+    public class BasicdetailAttribute_1
+    {
+    }
+
+    public class Benefit
+    {
+        public string benefitCode { get; set; }
+        public string benefitName { get; set; }
+    }
+
+    public class ChildRow
+    {
+    }
+
     public class CollectionDetail
     {
         public string chequeType { get; set; }
