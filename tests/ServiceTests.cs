@@ -70,4 +70,28 @@ namespace GetCoverCode.Tests
             Assert.Equal(answer, messages[1]);
         }
     }
+
+    public class CoverCodeRuleTests
+    {
+        const string NoCoverCode = "{\"coverCode\":\"\"}";
+
+        [Fact]
+        public void MemberWithoutInPatientHospitalizationGetsNoCoverCode()
+        {
+            Assert.Equal(NoCoverCode, Service.GetCoverCode("P1002"));
+        }
+
+        [Fact]
+        public void UnknownPolicyGetsNoCoverCode()
+        {
+            Assert.Equal(NoCoverCode, Service.GetCoverCode("P9999"));
+        }
+
+        [Fact]
+        public void EntityWithoutMembersIsCaughtAndItsAnswerLogged()
+        {
+            Assert.Equal(NoCoverCode, Service.GetCoverCode("P1003"));
+            Assert.Equal(NoCoverCode, Service.LastResMessages(2)[1]);
+        }
+    }
 }
