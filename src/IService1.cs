@@ -9,10 +9,10 @@ namespace GetCoverCode
 
         [OperationContract]
         [WebInvoke(Method = "GET",
-            UriTemplate = "/getCoverCode?value={id}",
+            UriTemplate = "/getCoverCode?value={policyNumber}",
             RequestFormat = WebMessageFormat.Json,
             ResponseFormat = WebMessageFormat.Json)]
-        ResponseStruct GetData(string id);
+        ResponseStruct GetData(string policyNumber);
     }
 
 }

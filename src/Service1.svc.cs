@@ -22,25 +22,25 @@ namespace GetCoverCode
             APIRequest api = new APIRequest();
             ResponseStruct rs = new ResponseStruct();
             rs.coverCode = string.Empty;
-            string strResourse = string.Empty;
+            string strResource = string.Empty;
             Params_Ht.Clear();
             Params_Ht.Add("@RequestUri", Getentityurl);
             Params_Ht.Add("@RequestMessage", string.Empty);
 
             Id2 = objDAL.execute_sprc_with_return("sp_TPA_InsertServiceLog", Params_Ht);
-            api.callGetApi(Getentityurl, ref strResourse);
+            api.callGetApi(Getentityurl, ref strResource);
 
             Params_Ht.Clear();
             Params_Ht.Add("@Id", Id2);
-            Params_Ht.Add("@ResMessage", strResourse);
+            Params_Ht.Add("@ResMessage", strResource);
             objDAL.execute_sprc("SP_UpdateLogs", Params_Ht);
             GetEntity_Resp GetEntResp = new GetEntity_Resp();
 
             try
             {
-                if (strResourse != string.Empty)
+                if (strResource != string.Empty)
                 {
-                    GetEntResp = Newtonsoft.Json.JsonConvert.DeserializeObject<GetEntity_Resp>(@strResourse);
+                    GetEntResp = Newtonsoft.Json.JsonConvert.DeserializeObject<GetEntity_Resp>(@strResource);
                     if (GetEntResp.entityDetail != null)
                     {
                         Member MemDtl = new Member();
@@ -83,7 +83,7 @@ namespace GetCoverCode
     {
     }
 
-    public class BasicdetailAttribute_1
+    public class BasicdetailAttribute
     {
     }
 
@@ -187,7 +187,7 @@ namespace GetCoverCode
         public object entityType { get; set; }
         public object suppressFlag { get; set; }
         public ProposerAddress proposerAddress { get; set; }
-        public List<BasicdetailAttribute_1> basicdetailAttribute { get; set; }
+        public List<BasicdetailAttribute> basicdetailAttribute { get; set; }
         public List<object> paymentInfo { get; set; }
         public List<Relation> relations { get; set; }
         public List<Member> members { get; set; }
