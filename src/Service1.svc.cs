@@ -34,20 +34,17 @@ namespace GetCoverCode
             Params_Ht.Add("@Id", Id2);
             Params_Ht.Add("@ResMessage", strResource);
             objDAL.execute_sprc("SP_UpdateLogs", Params_Ht);
-            GetEntity_Resp GetEntResp = new GetEntity_Resp();
+            GetEntity_Resp GetEntResp;
 
             try
             {
                 if (strResource != string.Empty)
                 {
-                    GetEntResp = Newtonsoft.Json.JsonConvert.DeserializeObject<GetEntity_Resp>(@strResource);
+                    GetEntResp = JsonConvert.DeserializeObject<GetEntity_Resp>(strResource);
                     if (GetEntResp.entityDetail != null)
                     {
-                        Member MemDtl = new Member();
-                        MemDtl = GetEntResp.entityDetail.entityDetails.members[0];
-                        System.Collections.Generic.List<Benefit> allBeanefit = new System.Collections.Generic.List<Benefit>();
-                        allBeanefit = MemDtl.benefits;
-                        foreach (Benefit element in allBeanefit)
+                        Member MemDtl = GetEntResp.entityDetail.entityDetails.members[0];
+                        foreach (Benefit element in MemDtl.benefits)
                         {
                             if (element.benefitName.ToLower().Contains("in-patient hospitalization"))
                             {
@@ -192,7 +189,7 @@ namespace GetCoverCode
         public List<Relation> relations { get; set; }
         public List<Member> members { get; set; }
         public List<object> documents { get; set; }
-        public List< Requirement> requirements { get; set; }
+        public List<Requirement> requirements { get; set; }
         public object policyPaymentCycleDetails { get; set; }
         public object notes { get; set; }
         public object endorsementDetails { get; set; }
@@ -258,7 +255,7 @@ namespace GetCoverCode
         public List<Questionnaire> questionnaire { get; set; }
         public object additionalQuestionnaire { get; set; }
         public List<Benefit> benefits { get; set; }
-        public List< Requirement> requirement { get; set; }
+        public List<Requirement> requirement { get; set; }
         public List<MedicalDetail> medicalDetails { get; set; }
         public List<object> medicalDigitization { get; set; }
         public UpsellDetails upsellDetails { get; set; }
