@@ -50,7 +50,7 @@ namespace GetCoverCode.Tests
         }
     }
 
-    public class JobTests
+    public class GetCoverCodeTests
     {
         [Fact]
         public void CoverCodeIsTheFirstInPatientHospitalizationBenefitCode()
